@@ -149,12 +149,13 @@ namespace PrintDriverIntegration.Tests
     }
 
     [Theory]
-    [InlineData(1, 1200, "Mono", 24)]
-    [InlineData(4, 1200, "CMYK", 120)]
-    [InlineData(7, 1200, "Invalid", 120)]
-    public void RibbonByteGivesTypeAndPercent(byte ribbon, ushort remaining, string type, int percent)
+    [InlineData(1, "Mono", 24)]
+    [InlineData(4, "CMYK", 120)]
+    [InlineData(7, "Invalid", 120)]
+    public void RibbonByteGivesTypeAndPercent(byte ribbon, string type, int percent)
     {
-      SetStatus(StatusRecord(ribbon, remaining));
+      // 1200 left: a Mono ribbon counts 5000 as full, any other 1000, with no clamp.
+      SetStatus(StatusRecord(ribbon, 1200));
 
       Assert.True(SlidePrinter.Instance.Refresh(0, 0));
       Assert.Equal(type, SlidePrinter.Instance.RibbonType.ToString());
