@@ -201,7 +201,7 @@ namespace PrintDriverIntegration
                               byte[]              bufGetEEPdata = null;
                               byte                bChk;
                               int                 j;
-                              IntPtr              ptrGetEEPdata;
+                              IntPtr              ptrGetEEPdata = IntPtr.Zero;
                               byte[]              bufReturn;
                               int                 nReturned;
                               string              strChipProd;
@@ -251,6 +251,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                                                                                         return false;
+                              }
+                              finally
+                              {
+                                                                                                                        // Frees the request buffer, also on the early
+                                                                                                                        // return above.
+                                                                                                                        Marshal.FreeCoTaskMem(ptrGetEEPdata);
                               }
       }
 
@@ -476,7 +482,7 @@ namespace PrintDriverIntegration
                               byte[]              bufCancel;
                               byte                bChk;
                               int                 j;
-                              IntPtr              ptrCancel;
+                              IntPtr              ptrCancel = IntPtr.Zero;
 
       // Two retries 30 ms apart allow up to three reads. RibbonType and the heat values used below
       // come from this read, not from an older one.
@@ -555,6 +561,12 @@ namespace PrintDriverIntegration
                                                   // Any exception, including one raised by the send,
                                                   // becomes false.
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded; nothing is allocated when no frame is sent.
+                                                  Marshal.FreeCoTaskMem(ptrCancel);
                               }
       }
       else
@@ -847,6 +859,7 @@ namespace PrintDriverIntegration
                               public bool         SetSlideType(byte bValue)
     {
                               bool                bOk;
+                              IntPtr              ptrBuffer = IntPtr.Zero;
 
       try
       {
@@ -866,7 +879,7 @@ namespace PrintDriverIntegration
 
                               // Allocate unmanaged buffer for the command.
                               //
-                              IntPtr ptrBuffer = Marshal.AllocCoTaskMem(8);
+                              ptrBuffer = Marshal.AllocCoTaskMem(8);
                               Marshal.Copy(bufOut, 0, ptrBuffer, 8);
 
                               // Write command to printer.
@@ -876,6 +889,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded.
+                                                  Marshal.FreeCoTaskMem(ptrBuffer);
                               }
 
 
@@ -890,6 +909,7 @@ namespace PrintDriverIntegration
                               public bool         SetSlideCount(byte bValue)
     {
                               bool                bOk;
+                              IntPtr              ptrBuffer = IntPtr.Zero;
 
       try
       {
@@ -909,7 +929,7 @@ namespace PrintDriverIntegration
 
                               // Allocate unmanaged buffer for the command.
                               //
-                              IntPtr ptrBuffer = Marshal.AllocCoTaskMem(8);
+                              ptrBuffer = Marshal.AllocCoTaskMem(8);
                               Marshal.Copy(bufOut, 0, ptrBuffer, 8);
 
                               // Write command to printer.
@@ -919,6 +939,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded.
+                                                  Marshal.FreeCoTaskMem(ptrBuffer);
                               }
 
 
@@ -932,6 +958,7 @@ namespace PrintDriverIntegration
     public                      bool                RestoreFacDefaults()
     {
                               bool                bOk;
+                              IntPtr              ptrBuffer = IntPtr.Zero;
 
       try
       {
@@ -951,7 +978,7 @@ namespace PrintDriverIntegration
 
                               // Allocate unmanaged buffer for the command.
                               //
-                              IntPtr ptrBuffer = Marshal.AllocCoTaskMem(8);
+                              ptrBuffer = Marshal.AllocCoTaskMem(8);
                               Marshal.Copy(bufOut, 0, ptrBuffer, 8);
 
                               // Write command to printer.
@@ -961,6 +988,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded.
+                                                  Marshal.FreeCoTaskMem(ptrBuffer);
                               }
 
 
@@ -974,6 +1007,7 @@ namespace PrintDriverIntegration
     public                      bool                SendReset()
     {
                               bool                bOk;
+                              IntPtr              ptrBuffer = IntPtr.Zero;
 
       try
       {
@@ -993,7 +1027,7 @@ namespace PrintDriverIntegration
 
                               // Allocate unmanaged buffer for the command.
                               //
-                              IntPtr ptrBuffer = Marshal.AllocCoTaskMem(8);
+                              ptrBuffer = Marshal.AllocCoTaskMem(8);
                               Marshal.Copy(bufOut, 0, ptrBuffer, 8);
 
                               // Write command to printer.
@@ -1003,6 +1037,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded.
+                                                  Marshal.FreeCoTaskMem(ptrBuffer);
                               }
 
 
@@ -1018,6 +1058,7 @@ namespace PrintDriverIntegration
                               private bool        SendSystemSetupCmd(byte nBytes, byte offset, byte b1, byte b2)
     {
                               bool                bOk;
+                              IntPtr              ptrBuffer = IntPtr.Zero;
 
       try
       {
@@ -1039,7 +1080,7 @@ namespace PrintDriverIntegration
 
                               // Allocate unmanaged buffer for the command.
                               //
-                              IntPtr ptrBuffer = Marshal.AllocCoTaskMem(8);
+                              ptrBuffer = Marshal.AllocCoTaskMem(8);
                               Marshal.Copy(bufOut, 0, ptrBuffer, 8);
 
                               // Write command to printer.
@@ -1049,6 +1090,12 @@ namespace PrintDriverIntegration
                               catch (Exception)
                               {
                                                   bOk = false;
+                              }
+                              finally
+                              {
+                                                  // Frees the command buffer whether or not the send
+                                                  // succeeded.
+                                                  Marshal.FreeCoTaskMem(ptrBuffer);
                               }
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -78,6 +79,46 @@ namespace PrintDriverIntegration.Tests
       string file = Path.Combine(_stubDir, PrinterName + ".out");
 
       return File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
+    }
+
+    /// <summary>
+    /// glibc's heap statistics, of which Uordblks is the bytes held; under Mono
+    /// Marshal.AllocCoTaskMem takes its memory from malloc.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    private struct MallInfo2
+    {
+      public UIntPtr Arena, Ordblks, Smblks, Hblks, Hblkhd, Usmblks, Fsmblks, Uordblks, Fordblks, Keepcost;
+    }
+
+    [DllImport("libc")]
+    private static extern MallInfo2 mallinfo2();
+
+    /// <summary>
+    /// The fewest heap bytes that 1000 runs of job left held in any of three rounds after a
+    /// warm-up round. A buffer that the job never frees shows in every round.
+    /// </summary>
+    private static long NativeBytesKeptBy(Func<bool> job)
+    {
+      long fewest = long.MaxValue;
+
+      for (int round = 0; round < 4; round++)
+      {
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        long before = (long)mallinfo2().Uordblks;
+        for (int i = 0; i < 1000; i++)
+        {
+          job();
+        }
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        if (round > 0)
+        {
+          fewest = Math.Min(fewest, (long)mallinfo2().Uordblks - before);
+        }
+      }
+      return fewest;
     }
 
     [Fact]
@@ -192,6 +233,13 @@ namespace PrintDriverIntegration.Tests
       Directory.Delete(_stubDir, true);
       Assert.False(printer.SendReset());
       Directory.CreateDirectory(_stubDir);
+
+      // Each command frees its frame's buffer: 1000 sends hold less than one byte each.
+      foreach (Func<bool> command in new Func<bool>[] { () => printer.SetOverallBlackPrintHeat(250), () => printer.SetSlideType(3),
+        () => printer.SetSlideCount(100), printer.RestoreFacDefaults, printer.SendReset })
+      {
+        Assert.InRange(NativeBytesKeptBy(command), long.MinValue, 999);
+      }
     }
 
     [Theory]
@@ -216,6 +264,7 @@ namespace PrintDriverIntegration.Tests
 
       Assert.True(SlidePrinter.Instance.PreloadSlide());
       Assert.Equal(expected, Sent());
+      Assert.InRange(NativeBytesKeptBy(SlidePrinter.Instance.PreloadSlide), long.MinValue, 999);
     }
 
     [Fact]
