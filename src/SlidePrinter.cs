@@ -525,7 +525,7 @@ namespace PrintDriverIntegration
 
                                                                                                                         if (bOk)
                                                                                                                         {
-                                                                                                                                            bufCancel[6] = (byte)0;   //Sensor cal off.
+                                                                                                                                            bufCancel[6] = 0;   //Sensor cal off.
                                                                                                                                             // Month, day and two-digit year of the local clock
                                                                                                                                             // go into bytes 7 to 9.
                                                                                                                                             bufCancel[7] = (byte)System.DateTime.Now.Month;
@@ -534,7 +534,7 @@ namespace PrintDriverIntegration
                                                                                                                                             // within its century, 0 to 99, which always fits in
                                                                                                                                             // a byte.
                                                                                                                                             bufCancel[9] = Convert.ToByte(System.DateTime.Now.ToString("yy"));
-                                                                                                                                            bChk         = (byte)0;
+                                                                                                                                            bChk         = 0;
 
                                                       // Calculate checksum.
                                                       //
@@ -740,10 +740,10 @@ namespace PrintDriverIntegration
                                                                                                                   // Counts are big-endian, unlike the error word: byte
                                                                                                                   // 69 is the high byte and byte 70 the low one.
                                                                                                                   // Example: 0x01 and 0x2C give 300.
-                                                                                                                  SlidesRemaining       = (ushort)((int)bufReturn[70] + ((int)bufReturn[69] << 8));
+                                                                                                                  SlidesRemaining       = (ushort)(bufReturn[70] + (bufReturn[69] << 8));
                                                                                                                   // The ribbon count is big-endian as well, high byte
                                                                                                                   // 108 and low byte 109.
-                                                                                                                  RibbonRemaining       = (ushort)((int)bufReturn[109] + ((int)bufReturn[108] << 8));
+                                                                                                                  RibbonRemaining       = (ushort)(bufReturn[109] + (bufReturn[108] << 8));
                                                                                                                   // Four big-endian bytes with byte 71 highest. The
                                                                                                                   // int sum turns negative when byte 71 is 0x80 or
                                                                                                                   // more, but the unchecked cast to uint keeps the
@@ -753,7 +753,7 @@ namespace PrintDriverIntegration
 
                                                                                                                   // Preload mode is set only when byte 57 is exactly
                                                                                                                   // 1.
-                                                                                                                  if (bufReturn[57] == (byte)1)
+                                                                                                                  if (bufReturn[57] == 1)
                                                                                                                   {
                                                                                                                                     InPreloadMode = true;
                                                                                                                   }
@@ -765,10 +765,10 @@ namespace PrintDriverIntegration
                                                                                                                   // Offsets and heats are raw bytes 96 to 99. The Set
                                                                                                                   // methods change them only in the printer, so these
                                                                                                                   // properties follow only after a later Refresh.
-                                                                                                                  TOFOffset                       = (byte)(bufReturn[96]);
-                                                                                                                  HorzOffset                      = (byte)(bufReturn[97]);
-                                                                                                                  OverallBlackPrintHeat           = (byte)(bufReturn[98]);
-                                                                                                                  OverallColorPrintHeat           = (byte)(bufReturn[99]);
+                                                                                                                  TOFOffset                       = bufReturn[96];
+                                                                                                                  HorzOffset                      = bufReturn[97];
+                                                                                                                  OverallBlackPrintHeat           = bufReturn[98];
+                                                                                                                  OverallColorPrintHeat           = bufReturn[99];
 
                                                                                                                   // Any nonzero value in byte 110 marks the cartridge
                                                                                                                   // as removed.
@@ -869,7 +869,7 @@ namespace PrintDriverIntegration
                               bufOut[1] = 4;       //  GI CMD
                               bufOut[2] = 11;
                               bufOut[3] = 0;
-                              bufOut[4] = (byte)bValue;
+                              bufOut[4] = bValue;
                               bufOut[5] = 0;
                               bufOut[6] = 0;
                               byte bChk = 0x00;
@@ -920,7 +920,7 @@ namespace PrintDriverIntegration
                               bufOut[2] = 11;
                               bufOut[3] = 1;
                               bufOut[4] = 0;
-                              bufOut[5] = (byte)bValue;
+                              bufOut[5] = bValue;
                               bufOut[6] = 0;
                               byte bChk = 0x00;
 
