@@ -105,7 +105,7 @@ namespace PrintDriverIntegration
                               FWChksum            = "?";
                               // Holds boxed SPSystemErrors values; ProcessErrorByte clears and
                               // refills it on each good status record.
-                              SystemError         = new System.Collections.ArrayList();
+                              SystemError         = new ArrayList();
                               // Created once here and never replaced; SetPrinter only changes its
                               // Printer, so all commands go through this one object.
                               _printLabel         = new PrintLabel();
@@ -528,12 +528,12 @@ namespace PrintDriverIntegration
                                                                                                                                             bufCancel[6] = 0;   //Sensor cal off.
                                                                                                                                             // Month, day and two-digit year of the local clock
                                                                                                                                             // go into bytes 7 to 9.
-                                                                                                                                            bufCancel[7] = (byte)System.DateTime.Now.Month;
-                                                                                                                                            bufCancel[8] = (byte)System.DateTime.Now.Day;
+                                                                                                                                            bufCancel[7] = (byte)DateTime.Now.Month;
+                                                                                                                                            bufCancel[8] = (byte)DateTime.Now.Day;
                                                                                                                                             // Formatting with "yy" and converting gives the year
                                                                                                                                             // within its century, 0 to 99, which always fits in
                                                                                                                                             // a byte.
-                                                                                                                                            bufCancel[9] = Convert.ToByte(System.DateTime.Now.ToString("yy"));
+                                                                                                                                            bufCancel[9] = Convert.ToByte(DateTime.Now.ToString("yy"));
                                                                                                                                             bChk         = 0;
 
                                                       // Calculate checksum.
@@ -804,7 +804,7 @@ namespace PrintDriverIntegration
                                                                       return false;
                                                   }
 
-                                                  System.Threading.Thread.Sleep(timeBtwRetries);
+                                                  Thread.Sleep(timeBtwRetries);
                         }
                             }
                             finally
