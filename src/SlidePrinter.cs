@@ -479,10 +479,10 @@ namespace PrintDriverIntegration
                               public bool         PreloadSlide()
     {
                               bool                bOk = true;
-                              byte[]              bufCancel;
+                              byte[]              bufPreload;
                               byte                bChk;
                               int                 j;
-                              IntPtr              ptrCancel = IntPtr.Zero;
+                              IntPtr              ptrPreload = IntPtr.Zero;
 
       // Two retries 30 ms apart allow up to three reads. RibbonType and the heat values used below
       // come from this read, not from an older one.
@@ -492,31 +492,31 @@ namespace PrintDriverIntegration
                               {
                                                                                                                         // Build command to preload the slide.
                                                                                                                         //
-                                                                                                                        bufCancel = new byte[24];
+                                                                                                                        bufPreload = new byte[24];
 
                                                                                                                         // Bytes 10 to 22 are never set below and go out as
                                                                                                                         // zero.
-                                                                                                                        for (j=0;j<bufCancel.Length;j++) bufCancel[j]=0;
+                                                                                                                        for (j=0;j<bufPreload.Length;j++) bufPreload[j]=0;
 
-                                                                                                                        bufCancel[0]  = 27;   // ESC
-                                                                                                                        bufCancel[1]  = 81;
-                                                                                                                        bufCancel[2]  = 22;
-                                                                                                                        bufCancel[3]  = 1;    // TOF Offset.
+                                                                                                                        bufPreload[0]  = 27;   // ESC
+                                                                                                                        bufPreload[1]  = 81;
+                                                                                                                        bufPreload[2]  = 22;
+                                                                                                                        bufPreload[3]  = 1;    // TOF Offset.
 
                                                                                                                         // Only Mono and CMYK have a mode byte; TwoColor,
                                                                                                                         // ThreeColor, Missing and Invalid all fall to the
                                                                                                                         // else branch, and nothing is sent.
                                                                                                                         if (RibbonType == RibbonModels.Mono) 
                                                                                                                         {
-                                                                                                                                            bufCancel[4] = 1;   //Mono Ribbon
+                                                                                                                                            bufPreload[4] = 1;   //Mono Ribbon
                                                                                                                                             // Black heat for Mono, colour heat for CMYK, both as
                                                                                                                                             // read by the Refresh above.
-                                                                                                                                            bufCancel[5] = OverallBlackPrintHeat;
+                                                                                                                                            bufPreload[5] = OverallBlackPrintHeat;
                                                                                                                         }
                                                                                                                         else if (RibbonType == RibbonModels.CMYK)
                                                                                                                         {
-                                                                                                                                            bufCancel[4] = 4;   //Full color.
-                                                                                                                                            bufCancel[5] = OverallColorPrintHeat;
+                                                                                                                                            bufPreload[4] = 4;   //Full color.
+                                                                                                                                            bufPreload[5] = OverallColorPrintHeat;
                                                                                                                         }
                                                                                                                         else // Invalid
                                                                                                                         {
@@ -525,35 +525,35 @@ namespace PrintDriverIntegration
 
                                                                                                                         if (bOk)
                                                                                                                         {
-                                                                                                                                            bufCancel[6] = 0;   //Sensor cal off.
+                                                                                                                                            bufPreload[6] = 0;   //Sensor cal off.
                                                                                                                                             // Month, day and two-digit year of the local clock
                                                                                                                                             // go into bytes 7 to 9.
-                                                                                                                                            bufCancel[7] = (byte)DateTime.Now.Month;
-                                                                                                                                            bufCancel[8] = (byte)DateTime.Now.Day;
+                                                                                                                                            bufPreload[7] = (byte)DateTime.Now.Month;
+                                                                                                                                            bufPreload[8] = (byte)DateTime.Now.Day;
                                                                                                                                             // Formatting with "yy" and converting gives the year
                                                                                                                                             // within its century, 0 to 99, which always fits in
                                                                                                                                             // a byte.
-                                                                                                                                            bufCancel[9] = Convert.ToByte(DateTime.Now.ToString("yy"));
+                                                                                                                                            bufPreload[9] = Convert.ToByte(DateTime.Now.ToString("yy"));
                                                                                                                                             bChk         = 0;
 
                                                       // Calculate checksum.
                                                       //
-                                                      for (j = 0; j < bufCancel.Length-1; j++) 
+                                                      for (j = 0; j < bufPreload.Length-1; j++) 
                                                       {
                                                                                           // The sum of bytes 0 to 22 wraps at 256 and lands in
                                                                                           // the last byte, 23.
-                                                                                          bChk += bufCancel[j];
+                                                                                          bChk += bufPreload[j];
                                                       }
-                                                      bufCancel[23] = bChk;
+                                                      bufPreload[23] = bChk;
 
                                                       // Allocate unmanaged buffer for the command.
                                                       //
-                                                      ptrCancel = Marshal.AllocCoTaskMem(24);
-                                                      Marshal.Copy(bufCancel, 0, ptrCancel, 24);
+                                                      ptrPreload = Marshal.AllocCoTaskMem(24);
+                                                      Marshal.Copy(bufPreload, 0, ptrPreload, 24);
 
                                                       // Write command to printer.
                                                       //
-                                                      bOk = _printLabel.SendBytesToPrinter(_printLabel.Printer, ptrCancel, 24);
+                                                      bOk = _printLabel.SendBytesToPrinter(_printLabel.Printer, ptrPreload, 24);
                               }
                               }
                               catch (Exception)
@@ -566,7 +566,7 @@ namespace PrintDriverIntegration
                               {
                                                   // Frees the command buffer whether or not the send
                                                   // succeeded; nothing is allocated when no frame is sent.
-                                                  Marshal.FreeCoTaskMem(ptrCancel);
+                                                  Marshal.FreeCoTaskMem(ptrPreload);
                               }
       }
       else
