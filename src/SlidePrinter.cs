@@ -508,14 +508,14 @@ namespace PrintDriverIntegration
                                                                                                                         // else branch, and nothing is sent.
                                                                                                                         if (RibbonType == RibbonModels.Mono) 
                                                                                                                         {
-                                                                                                                                            bufPreload[4] = 1;   //Mono Ribbon
+                                                                                                                                            bufPreload[4] = (byte)RibbonModels.Mono;   //Mono Ribbon
                                                                                                                                             // Black heat for Mono, colour heat for CMYK, both as
                                                                                                                                             // read by the Refresh above.
                                                                                                                                             bufPreload[5] = OverallBlackPrintHeat;
                                                                                                                         }
                                                                                                                         else if (RibbonType == RibbonModels.CMYK)
                                                                                                                         {
-                                                                                                                                            bufPreload[4] = 4;   //Full color.
+                                                                                                                                            bufPreload[4] = (byte)RibbonModels.CMYK;   //Full color.
                                                                                                                                             bufPreload[5] = OverallColorPrintHeat;
                                                                                                                         }
                                                                                                                         else // Invalid
